@@ -1633,6 +1633,125 @@ namespace Elmetro.Di.FileUpload
 
             return retval;
         }
+
+        /// <summary>
+        /// One pass over the queue: each row still below Retry.Count is copied, pre-registered,
+        /// uploaded and attached in turn. A failed row is marked with its stage and counts a try.
+        /// </summary>
+        public void UploadList()
+        {
+            RUN = true;
+            STOP = false;
+            ICON = TrayIconEnum.IconUP;
+            Boolean failed = false;
+
+            foreach (DataRow row in GetFileUpList().Rows)
+            {
+                if (STOP)
+                {
+                    break;
+                }
+
+                int tryCnt = Convert.ToInt32(row["TRY_CNT"]);
+                if (tryCnt >= cfgRetry)
+                {
+                    continue;
+                }
+
+                String stage = UploadRow(row);
+                if (stage != String.Empty)
+                {
+                    failed = true;
+                    String crdNo = row["CRD_NO"].ToString();
+                    if (cfgLclDbUpdt)
+                    {
+                        UpdateFileUpState(crdNo, stage, "ERR");
+                        UpdateFileUpRetry(crdNo, (tryCnt + 1).ToString());
+                    }
+                    SaveErrorLog(String.Format("{0} [{1}] {2} 실패", row["FILE_NM"], crdNo, stage));
+                }
+
+                if (cfgOneByOne)
+                {
+                    break;
+                }
+            }
+
+            ICON = failed ? TrayIconEnum.IconERR : TrayIconEnum.IconOK;
+            RUN = false;
+        }
+
+        /// <summary>
+        /// Uploads one queue row; returns the stage that failed, or an empty string when done.
+        /// </summary>
+        private String UploadRow(DataRow row)
+        {
+            String retval = "COPY";
+
+            try
+            {
+                String crdNo = row["CRD_NO"].ToString();
+                String ykiho = row["YKIHO"].ToString();
+                String reqCd = row["REQ_CD"].ToString();
+                String reqNo = row["REQ_NO"].ToString();
+                String fileCd = row["FILE_CD"].ToString();
+                String imgCd = row["IMG_CD"].ToString();
+                String fileNm = row["FILE_NM"].ToString();
+                String filePth = row["FILE_PTH"].ToString();
+                String fileSz = row["FILE_SZ"].ToString();
+
+                String fileCash = CopyFile(crdNo, fileNm, filePth);
+                if (fileCash == String.Empty || cfgTstErrCOPY)
+                {
+                    return retval;
+                }
+                if (cfgLclDbUpdt)
+                {
+                    UpdateFileUpCash(crdNo, fileCash);
+                }
+
+                retval = "REGIST";
+                DicomCheck dicom = PreUploadFile(ykiho, reqCd, reqNo, imgCd, fileNm, filePth, fileCash, "");
+                if (dicom == null || cfgTstErrREGIST)
+                {
+                    return retval;
+                }
+                SaveInfoLog(String.Format("{0}: {1}", fileNm, strDicomState(dicom.Type)));
+
+                retval = "TRANS";
+                String fileSvr = UploadFile(ykiho, reqNo, fileCd, fileNm, fileCash, fileSz, "");
+                if (fileSvr == String.Empty || cfgTstErrTRANS)
+                {
+                    return retval;
+                }
+                if (cfgLclDbUpdt)
+                {
+                    UpdateFileUpSvr(crdNo, fileSvr);
+                }
+
+                retval = "UPDATE";
+                ApndFiles afs = new ApndFiles();
+                afs.Add(fileNm, filePth, fileCd, fileSz, imgCd, row["ETC_IMG_TXT"].ToString(), fileSvr);
+                if (!UpdateFile(ykiho, reqNo, reqCd, afs))
+                {
+                    return retval;
+                }
+
+                DelFile(crdNo, fileCash);
+                if (cfgLclDbUpdt)
+                {
+                    DeleteFileUpList(crdNo);
+                }
+                retval = String.Empty;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                SaveErrorLog(e.Message);
+            }
+
+            return retval;
+        }
         #endregion Network - Server/Local Server
 
         /// <summary>
