@@ -1,4 +1,5 @@
 using Elmetro.Di.FileUpload.Api.ElementModel;
+using Elmetro.Di.FileUpload.Api.Enum;
 using Elmetro.Di.FileUpload.Api.Model.File;
 using System;
 using System.IO;
@@ -30,7 +31,7 @@ namespace Elmetro.Di.FileUpload.Api.Util
                 .Concat(Encoding.UTF8.GetBytes(String.Format("\r\n--{0}--\r\n", boundary)))
                 .ToArray();
 
-            return JsonUtil.DeserializeJS<T>(Send("POST", "multipart/form-data; boundary=" + boundary, body));
+            return JsonUtil.DeserializeJS<T>(Send(EnumStringValueAttribute.GetStringValue(HHttpRequestMethodEnum.POST), "multipart/form-data; boundary=" + boundary, body));
         }
 
         private static void AddField(StringBuilder sb, String boundary, String name, String value)

@@ -1,4 +1,5 @@
 using Elmetro.Di.Com.Enum;
+using Elmetro.Di.FileUpload.Api.Constant;
 using Elmetro.Di.Com.Service.Library;
 using System;
 using System.IO;
@@ -97,6 +98,26 @@ namespace Elmetro.Di.FileUpload.Tests
             Assert.False(core.UpdateFile(Fixtures.Ykiho, "12345678R9999", "REQ", afs));
             Assert.False(core.UpdateFile(Fixtures.Ykiho, "12345678S9999", "SDBK", afs));
             Assert.False(core.UpdateFile(Fixtures.Ykiho, "12345678R0002", "01", afs));
+        }
+
+        [Fact]
+        public void SaveLogs_WriteDatedLinesToTodaysFile()
+        {
+            String marker = Guid.NewGuid().ToString("N");
+            Core.GetInstance().SaveErrorLog(marker);
+            Core.GetInstance().SaveInfoLog(marker);
+
+            DateTime now = DateTime.Now;
+            String log = File.ReadAllText(Path.Combine(Fixtures.Dir, "Log", now.ToString("yyyyMMdd") + ".log"));
+            Assert.Contains(String.Format("{0:yyyy-MM-dd} ", now), log);
+            Assert.Contains("[ERROR] File Upload - " + marker, log);
+            Assert.Contains("[INFO] File Upload - " + marker, log);
+        }
+
+        [Fact]
+        public void SetOrganizationOid_AppendsTheNumberToThePrefix()
+        {
+            Assert.Equal("urn:oid:1.2.410.100110.10.12345678", SystemValues.SetOrganizationOid("12345678"));
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Elmetro.Di.FileUpload.Tests
         }
 
         [Fact]
-        public void AgentCheck_IsFalseWhileTheAgentRuns_AndTrueAfter()
+        public void AgentCheck_IsFalseWhileTheAgentRuns_AndTrueAfterUnlessSwitchedOff()
         {
             Core.cfgAgentChk = true;
             Process agent = Process.Start(Path.Combine(Fixtures.Dir, "hiraiea.exe"));
@@ -85,6 +85,10 @@ namespace Elmetro.Di.FileUpload.Tests
                 agent.WaitForExit();
             }
             Assert.True(Core.AgentCheck());
+
+            Core.cfgAgentChk = false;
+            Assert.False(Core.AgentCheck());
+            Core.cfgAgentChk = true;
         }
     }
 }
