@@ -29,12 +29,23 @@ namespace Elmetro.Di.Com.Enum
         ETC
     }
 
+    internal static class EnumText
+    {
+        /// <summary>
+        /// The member a text names (or numbers), or the first member, Zero, when it names none.
+        /// </summary>
+        internal static T Cast<T>(String text) where T : struct
+        {
+            T retval;
+            return (System.Enum.TryParse(text, true, out retval) && System.Enum.IsDefined(typeof(T), retval)) ? retval : default(T);
+        }
+    }
+
     public static class FileTpEnumStr
     {
         public static FileTpEnum Cast(String text)
         {
-            FileTpEnum retval;
-            return (System.Enum.TryParse(text, true, out retval) && System.Enum.IsDefined(typeof(FileTpEnum), retval)) ? retval : FileTpEnum.Zero;
+            return EnumText.Cast<FileTpEnum>(text);
         }
     }
 
@@ -42,8 +53,7 @@ namespace Elmetro.Di.Com.Enum
     {
         public static ImgTpEnum Cast(String text)
         {
-            ImgTpEnum retval;
-            return (System.Enum.TryParse(text, true, out retval) && System.Enum.IsDefined(typeof(ImgTpEnum), retval)) ? retval : ImgTpEnum.Zero;
+            return EnumText.Cast<ImgTpEnum>(text);
         }
     }
 
