@@ -63,14 +63,24 @@ namespace org.dcm4che3.io
         private static readonly HashSet<String> LongVRs = new HashSet<String> { "OB", "OD", "OF", "OL", "OV", "OW", "SQ", "SV", "UC", "UN", "UR", "UT", "UV" };
 
         private readonly String path;
+        private readonly FileStream stream;
         private byte[] data;
         private int pos;
         private bool explicitVR = true;
         private bool bigEndian = false;
 
+        /// <summary>
+        /// Opens the file, which stays open until close().
+        /// </summary>
         public DicomInputStream(java.io.File file)
         {
             path = file.path;
+            stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+        }
+
+        public void close()
+        {
+            stream.Dispose();
         }
 
         /// <summary>
@@ -78,7 +88,9 @@ namespace org.dcm4che3.io
         /// </summary>
         public org.dcm4che3.data.Attributes readDataset(int len, int stopTag)
         {
-            data = System.IO.File.ReadAllBytes(path);
+            MemoryStream buffer = new MemoryStream();
+            stream.CopyTo(buffer);
+            data = buffer.ToArray();
             if (data.Length < 132 || Encoding.ASCII.GetString(data, 128, 4) != "DICM")
             {
                 throw new IOException("Not a DICOM Part 10 file: " + path);

@@ -4,8 +4,9 @@ namespace Elmetro.Di.FileUpload.Api.Constant
 {
     /// <summary>
     /// Holds the coding-system addresses, document codes and error tags shared by the upload API
-    /// layer. Every member is a const, so callers compile the value into their own assembly and
-    /// must be rebuilt after any change here.
+    /// layer. Every member but OAUTH_CLIENT_SECRET is a const, so callers compile the value into
+    /// their own assembly and must be rebuilt after any change here. The secret is read from the
+    /// program's settings (OAuth.Client.Secret) instead.
     /// </summary>
     [Guid("B7C17136-C3E1-49DD-9ADF-BB70E2166CA0")]
     public class SystemValues
@@ -18,7 +19,7 @@ namespace Elmetro.Di.FileUpload.Api.Constant
         /// These two values are sent with the OAuth token request and must match what the token
         /// server has registered for this client.
         /// </summary>
-        public const string OAUTH_CLIENT_SECRET = "secret";
+        public static readonly string OAUTH_CLIENT_SECRET = System.Configuration.ConfigurationManager.AppSettings["OAuth.Client.Secret"];
 
         /// <summary>
         /// 공통 SystemValues - 회신 규격과 통일 : patient api

@@ -43,10 +43,11 @@ namespace Elmetro.Di.FileUpload.Tests
         }
 
         [Fact]
-        public void UploadList_HonoursTestErrorsOneByOneAndNoLocalDbUpdate()
+        public void UploadList_HonoursTestErrorsOneByOneAndNoLocalDbUpdate_ThenUploadsTheRetry()
         {
             Core core = Fixtures.Loaded();
             Fixtures.Sql("DELETE FROM FILE_UP_LIST");
+            Fixtures.Seed("Req", "12345678R0007");
             Fixtures.Queue("M1", "REQ", "12345678R0007", Fixtures.WriteText("m1.txt", "m1"));
             Fixtures.Queue("M2", "REQ", "12345678R0007", Fixtures.WriteText("m2.txt", "m2"));
             Core.cfgTstErrTRANS = true;
@@ -61,6 +62,12 @@ namespace Elmetro.Di.FileUpload.Tests
                 Core.cfgLclDbUpdt = false;
                 Fixtures.WithServer(null, core.UploadList);
                 Assert.Equal(1L, Fixtures.Row("M1")["TRY_CNT"]);
+
+                // The retry copies the file into the cache again, over the copy the failed pass read.
+                Core.cfgTstErrTRANS = false;
+                Core.cfgLclDbUpdt = true;
+                Fixtures.WithServer(null, core.UploadList);
+                Assert.Null(Fixtures.Row("M1"));
             }
             finally
             {

@@ -7,7 +7,7 @@ namespace Elmetro.Di.FileUpload.Tests
     public class UploadTests
     {
         [Fact]
-        public void PreUploadFile_RegistersDicomData_AndAnEmptyNameIsRefused()
+        public void PreUploadFile_RegistersDicomDataAndAQuotedName_AndAnEmptyNameIsRefused()
         {
             Core core = Fixtures.Loaded();
             String path = Fixtures.WriteDicom("pre.dcm", true);
@@ -16,7 +16,7 @@ namespace Elmetro.Di.FileUpload.Tests
             Core.DicomCheck dicom = null, refused = null;
             Fixtures.WithServer(null, () =>
             {
-                dicom = core.PreUploadFile(Fixtures.Ykiho, "REQ", "12345678R0003", "CT", "pre.dcm", path, path, "");
+                dicom = core.PreUploadFile(Fixtures.Ykiho, "REQ", "12345678R0003", "CT", "pre \"1\".dcm", path, path, "");
                 refused = core.PreUploadFile(Fixtures.Ykiho, "REQ", "12345678R0003", "CT", "", path, path, "");
             });
 
@@ -26,6 +26,7 @@ namespace Elmetro.Di.FileUpload.Tests
             Assert.Contains("\"reqSdbkNo\":\"12345678R0003\"", registered);
             Assert.Contains("\"stdyUidId\":\"1.2.3.4\"", registered);
             Assert.Contains("\"imgTpCd\":\"01\"", registered);
+            Assert.Contains("\"apndFileNm\":\"pre \\\"1\\\".dcm\"", registered);
         }
 
         [Fact]

@@ -80,7 +80,14 @@ namespace Elmetro.Di.FileUpload
                     DicomInputStream din = new DicomInputStream(new java.io.File(path));
                     // readDataset(-1, -1) reads the whole dataset with no length limit and no stop
                     // tag, so large pixel data is loaded into memory as well.
-                    _attrs = din.readDataset(-1, -1);
+                    try
+                    {
+                        _attrs = din.readDataset(-1, -1);
+                    }
+                    finally
+                    {
+                        din.close();
+                    }
 
                     // Attributes are read by numeric tag. The strings come back as dcm4che returns
                     // them, with no trimming, and a tag missing from the dataset yields null,
@@ -396,7 +403,7 @@ namespace Elmetro.Di.FileUpload
             {
                 // A missing key returns null from AppSettings, which passes the != Empty test, and
                 // val.ToString() then throws into the catch. So every key read this way must be
-                // present.
+                // present, bar the optional Test.Error.* switches, which test for null as well.
                 String val = System.Configuration.ConfigurationManager.AppSettings["Managing.Mode"];
                 if (val != String.Empty)
                 {
@@ -459,7 +466,7 @@ namespace Elmetro.Di.FileUpload
                 try
                 {
                     String val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Copy"];
-                    if (val != String.Empty)
+                    if (!String.IsNullOrEmpty(val))
                     {
                         if (val.ToString() == "Y")
                         {
@@ -477,7 +484,7 @@ namespace Elmetro.Di.FileUpload
                 try
                 {
                     String val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Regist"];
-                    if (val != String.Empty)
+                    if (!String.IsNullOrEmpty(val))
                     {
                         if (val.ToString() == "Y")
                         {
@@ -495,7 +502,7 @@ namespace Elmetro.Di.FileUpload
                 try
                 {
                     String val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Trans"];
-                    if (val != String.Empty)
+                    if (!String.IsNullOrEmpty(val))
                     {
                         if (val.ToString() == "Y")
                         {
@@ -782,7 +789,7 @@ namespace Elmetro.Di.FileUpload
                 System.Console.WriteLine("Local.Db.Update = " + cfgLclDbUpdt.ToString());
                 //Test.Error.Copy
                 val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Copy"];
-                if (val != String.Empty)
+                if (!String.IsNullOrEmpty(val))
                 {
                     if (val.ToString() == "Y")
                     {
@@ -792,7 +799,7 @@ namespace Elmetro.Di.FileUpload
                 System.Console.WriteLine("Test.Error.Copy = " + cfgTstErrCOPY.ToString());
                 //Test.Error.Regist
                 val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Regist"];
-                if (val != String.Empty)
+                if (!String.IsNullOrEmpty(val))
                 {
                     if (val.ToString() == "Y")
                     {
@@ -802,7 +809,7 @@ namespace Elmetro.Di.FileUpload
                 System.Console.WriteLine("Test.Error.Regist = " + cfgTstErrREGIST.ToString());
                 //Test.Error.Trans
                 val = System.Configuration.ConfigurationManager.AppSettings["Test.Error.Trans"];
-                if (val != String.Empty)
+                if (!String.IsNullOrEmpty(val))
                 {
                     if (val.ToString() == "Y")
                     {
@@ -960,7 +967,7 @@ namespace Elmetro.Di.FileUpload
                     return retval;
                 }
             }
-            else if (_publicToken != null && Convert.ToInt64(_publicToken.ExpiredDate) + 100000 > Convert.ToInt64(_tokenService.GetTimeStamp()))
+            else if (_publicToken != null && Convert.ToInt64(_publicToken.ExpiredDate) - 100000 < Convert.ToInt64(_tokenService.GetTimeStamp()))
             {
                 retval = UpdateToken();
                 if (retval != String.Empty)
@@ -1494,6 +1501,7 @@ namespace Elmetro.Di.FileUpload
                     {
                         Console.WriteLine(e.Message);
                         SaveErrorLog(e.Message);
+                        _httpUtil.Dispose();
                         return retval;
                     }
                 }
@@ -1506,9 +1514,8 @@ namespace Elmetro.Di.FileUpload
                     dicom.Modality = "";
                 }
 
-                // The JSON is assembled by hand, and only backslashes are escaped afterwards. A
-                // quote in a path, a name or the DICOM description would therefore end up in the
-                // body unescaped.
+                // The JSON is assembled by hand. The path, the name and the DICOM description are
+                // free text, so each is escaped as a JSON string value.
                 StringBuilder sbJson = new StringBuilder();
 
                 sbJson.AppendFormat("{0}", "{ ");
@@ -1518,19 +1525,19 @@ namespace Elmetro.Di.FileUpload
                 sbJson.AppendFormat("\"stdyUidId\":\"{0}\", ", dicom.StudyInstanceUID.ToString());
                 sbJson.AppendFormat("\"sno\":\"{0}\", ", "");
                 sbJson.AppendFormat("\"stdyDt\":\"{0}\", ", dicom.StudyDate.ToString());
-                sbJson.AppendFormat("\"stdyDescNm\":\"{0}\", ", dicom.StudyDesc.ToString());
+                sbJson.AppendFormat("\"stdyDescNm\":\"{0}\", ", System.Web.HttpUtility.JavaScriptStringEncode(dicom.StudyDesc.ToString()));
                 sbJson.AppendFormat("\"imgTpCd\":\"{0}\", ", imgCd.ToString());
-                sbJson.AppendFormat("\"apndFilePth\":\"{0}\", ", filePath.ToString());
-                sbJson.AppendFormat("\"apndFileNm\":\"{0}\", ", fileName.ToString());
+                sbJson.AppendFormat("\"apndFilePth\":\"{0}\", ", System.Web.HttpUtility.JavaScriptStringEncode(filePath.ToString()));
+                sbJson.AppendFormat("\"apndFileNm\":\"{0}\", ", System.Web.HttpUtility.JavaScriptStringEncode(fileName.ToString()));
                 sbJson.AppendFormat("\"apndFilePhsNm\":\"{0}\", ", "");
                 sbJson.AppendFormat("\"apndFileSz\":\"{0}\", ", "");
                 sbJson.AppendFormat("\"modality\":\"{0}\" ", dicom.Modality.ToString());
                 sbJson.AppendFormat("{0}", "}");
 
                 String senTxt = sbJson.ToString();
-                // Doubling backslashes keeps Windows paths valid in JSON. For example, C:\a\b.dcm
-                // is sent as C:\\a\\b.dcm.
-                String senTxtEx = senTxt.Replace("\\", "\\\\");
+                // The escaping above already doubles backslashes, so C:\a\b.dcm is sent as
+                // C:\\a\\b.dcm.
+                String senTxtEx = senTxt;
 
                 Console.WriteLine(senTxtEx);
 
@@ -1557,7 +1564,7 @@ namespace Elmetro.Di.FileUpload
             }
 
             // The HttpUtil is disposed outside the try block, so it is released on every path that
-            // reaches this line. The early return in the token branch skips it.
+            // reaches this line. The early return in the token branch disposes it itself.
             _httpUtil.Dispose();
 
             return retval;
