@@ -22,6 +22,25 @@ namespace java.io
 
 namespace org.dcm4che3.data
 {
+    /// <summary>
+    /// Data element tags by their DICOM keywords, as group &lt;&lt; 16 | element.
+    /// </summary>
+    public static class Tag
+    {
+        public const int TransferSyntaxUID = 0x00020010;
+        public const int SOPClassUID = 0x00080016;
+        public const int SOPInstanceUID = 0x00080018;
+        public const int StudyDate = 0x00080020;
+        public const int Modality = 0x00080060;
+        public const int StudyDescription = 0x00081030;
+        public const int PatientName = 0x00100010;
+        public const int PatientID = 0x00100020;
+        public const int PatientBirthDate = 0x00100030;
+        public const int PatientSex = 0x00100040;
+        public const int StudyInstanceUID = 0x0020000D;
+        public const int SeriesInstanceUID = 0x0020000E;
+    }
+
     public class Attributes
     {
         internal readonly Dictionary<int, byte[]> values = new Dictionary<int, byte[]>();
@@ -103,7 +122,7 @@ namespace org.dcm4che3.io
                 ReadElement(retval);
             }
 
-            String ts = retval.getString(0x00020010);
+            String ts = retval.getString(org.dcm4che3.data.Tag.TransferSyntaxUID);
             explicitVR = ts != ImplicitVRLittleEndian;
             bigEndian = ts == ExplicitVRBigEndian;
             if (ts == DeflatedExplicitVRLittleEndian)

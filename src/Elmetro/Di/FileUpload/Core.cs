@@ -6,6 +6,7 @@ using Elmetro.Di.Com.Enum;
 using Elmetro.Di.Com.Service.Library;
 using Elmetro.Token.Model;
 using Elmetro.Token.Service;
+using org.dcm4che3.data;
 using org.dcm4che3.io;
 using System;
 using System.Configuration;
@@ -89,26 +90,26 @@ namespace Elmetro.Di.FileUpload
                         din.close();
                     }
 
-                    // Attributes are read by numeric tag. The strings come back as dcm4che returns
+                    // Attributes are read by tag. The strings come back as dcm4che returns
                     // them, with no trimming, and a tag missing from the dataset yields null,
                     // which the check below treats as an error.
-                    SOPInstanceUID  = _attrs.getString(524312);
+                    SOPInstanceUID  = _attrs.getString(Tag.SOPInstanceUID);
                     // StudyInstanceUID and UID read the same tag, so they always hold the same
                     // value after a successful parse.
-                    StudyInstanceUID= _attrs.getString(2097165);
-                    StudyDate       = _attrs.getString(524320);
-                    Modality        = _attrs.getString(524384);
+                    StudyInstanceUID= _attrs.getString(Tag.StudyInstanceUID);
+                    StudyDate       = _attrs.getString(Tag.StudyDate);
+                    Modality        = _attrs.getString(Tag.Modality);
                     // Description and patient name are read as raw bytes and re-decoded from
                     // EUC-KR, because getString would apply the dataset's own character set
                     // instead.
-                    StudyDesc       = ConvertUTF8(_attrs.getBytes(528432));
-                    PatName         = ConvertUTF8(_attrs.getBytes(1048592));
-                    PatID           = _attrs.getString(1048608);
-                    BirthDate       = _attrs.getString(1048624);
-                    Sex             = _attrs.getString(1048640);
-                    UID             = _attrs.getString(2097165);
-                    SOPClassUID     = _attrs.getString(524310);
-                    SeriesUID       = _attrs.getString(2097166);
+                    StudyDesc       = ConvertUTF8(_attrs.getBytes(Tag.StudyDescription));
+                    PatName         = ConvertUTF8(_attrs.getBytes(Tag.PatientName));
+                    PatID           = _attrs.getString(Tag.PatientID);
+                    BirthDate       = _attrs.getString(Tag.PatientBirthDate);
+                    Sex             = _attrs.getString(Tag.PatientSex);
+                    UID             = _attrs.getString(Tag.StudyInstanceUID);
+                    SOPClassUID     = _attrs.getString(Tag.SOPClassUID);
+                    SeriesUID       = _attrs.getString(Tag.SeriesInstanceUID);
                 }
                 catch(Exception e)
                 {
