@@ -7,8 +7,7 @@ namespace Elmetro.Di.FileUpload.Api.Util
 {
     /// <summary>
     /// The local upload queue: table FILE_UP_LIST in FileUpList.db beside the program, one row per
-    /// file, written by the referral client. Core creates this class without running a
-    /// constructor, so it keeps no state.
+    /// file, written by the referral client.
     /// </summary>
     public class FileUpListUtil
     {

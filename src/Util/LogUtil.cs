@@ -4,8 +4,7 @@ using System.IO;
 namespace Elmetro.Di.FileUpload.Api.Util
 {
     /// <summary>
-    /// Writes dated lines to a daily file in the Log folder beside the program. It keeps no state,
-    /// since Core creates it without running a constructor.
+    /// Writes dated lines to a daily file in the Log folder beside the program.
     /// </summary>
     public class LogUtil
     {

@@ -241,12 +241,7 @@ namespace Elmetro.Di.FileUpload
             }
         }
 
-        /// <summary>
-        /// The logger is created without running its constructor, so any state its constructor
-        /// would set is absent.
-        /// </summary>
-        private Elmetro.Di.FileUpload.Api.Util.LogUtil logUtil = System.Runtime.Serialization.FormatterServices
-                  .GetSafeUninitializedObject(typeof(Elmetro.Di.FileUpload.Api.Util.LogUtil)) as Elmetro.Di.FileUpload.Api.Util.LogUtil;
+        private LogUtil logUtil = new LogUtil();
         private readonly String logger = "File Upload";
 
         public void SaveErrorLog(String msg)
@@ -279,11 +274,9 @@ namespace Elmetro.Di.FileUpload
         }
 
         /// <summary>
-        /// The same applies to this uninitialized instance, which is shared by all queue operations
-        /// and by the cache-path lookups.
+        /// Shared by all queue operations and by the cache-path lookups.
         /// </summary>
-        private static Elmetro.Di.FileUpload.Api.Util.FileUpListUtil _fulUtil = System.Runtime.Serialization.FormatterServices
-                    .GetSafeUninitializedObject(typeof(Elmetro.Di.FileUpload.Api.Util.FileUpListUtil)) as Elmetro.Di.FileUpload.Api.Util.FileUpListUtil;
+        private static FileUpListUtil _fulUtil = new FileUpListUtil();
         private static Elmetro.Di.FileUpload.Api.Util.HttpUtil _httpUtil = null;
         private static Elmetro.Di.FileUpload.Api.Util.FileUpDownloader _fupdutil = null;
 
