@@ -23,13 +23,13 @@ namespace Elmetro.Di.FileUpload
         public const int WM_COPYDATA = 74;
 
         [DllImport("user32.dll", EntryPoint = "FindWindow")]
-        public static extern IntPtr FindWindow(String IpClassName, String IpWindowName);
+        public static extern IntPtr FindWindow(String lpClassName, String lpWindowName);
 
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
-        public static extern int SendMessage(IntPtr hWnd, uint wMsg, IntPtr wParam, ref CDS IParam);
+        public static extern int SendMessage(IntPtr hWnd, uint wMsg, IntPtr wParam, ref CDS lParam);
 
         [DllImport("user32.dll", EntryPoint = "RegisterWindowMessage")]
-        public static extern uint RegisterWindowMessage(String IpString);
+        public static extern uint RegisterWindowMessage(String lpString);
 
         public struct CDS
         {
@@ -102,8 +102,8 @@ namespace Elmetro.Di.FileUpload
                     // Description and patient name are read as raw bytes and re-decoded from
                     // EUC-KR, because getString would apply the dataset's own character set
                     // instead.
-                    StudyDesc       = ConvertUTF8(_attrs.getBytes(Tag.StudyDescription));
-                    PatName         = ConvertUTF8(_attrs.getBytes(Tag.PatientName));
+                    StudyDesc       = DecodeEucKr(_attrs.getBytes(Tag.StudyDescription));
+                    PatName         = DecodeEucKr(_attrs.getBytes(Tag.PatientName));
                     PatID           = _attrs.getString(Tag.PatientID);
                     BirthDate       = _attrs.getString(Tag.PatientBirthDate);
                     Sex             = _attrs.getString(Tag.PatientSex);
@@ -160,11 +160,10 @@ namespace Elmetro.Di.FileUpload
             }
 
             /// <summary>
-            /// Despite its name, this method decodes EUC-KR bytes. It converts them to UTF-8 bytes
-            /// and then back to a .NET string, so the result is the same as decoding as EUC-KR
-            /// directly. Null or empty input returns an empty string.
+            /// Decodes EUC-KR bytes: they are converted to UTF-8 bytes and then back to a .NET
+            /// string. Null or empty input returns an empty string.
             /// </summary>
-            private String ConvertUTF8(byte[] val)
+            private String DecodeEucKr(byte[] val)
             {
                 if (val == null || val.Length == 0)
                 {
@@ -175,8 +174,8 @@ namespace Elmetro.Di.FileUpload
                 // character rather than raising an error.
                 Encoding eKorean = Encoding.GetEncoding("euc-kr");
                 Encoding eUTF8 = Encoding.UTF8;
-                byte[] cp949bytes = Encoding.Convert(eKorean, eUTF8, val);
-                return eUTF8.GetString(cp949bytes);
+                byte[] utf8Bytes = Encoding.Convert(eKorean, eUTF8, val);
+                return eUTF8.GetString(utf8Bytes);
             }
 
         }
@@ -326,7 +325,7 @@ namespace Elmetro.Di.FileUpload
             return retStr;
         }
 
-        #region singlton
+        #region singleton
 
         public static Core GetInstance()
         {
@@ -342,7 +341,7 @@ namespace Elmetro.Di.FileUpload
             _self = null;
         }
 
-        #endregion singlton
+        #endregion singleton
 
 
 
@@ -935,7 +934,7 @@ namespace Elmetro.Di.FileUpload
             Elmetro.Di.FileUpload.Api.Util.HttpUtil httpUtil,  //GET or POST HttpUtil
             String yadmId,                                  //사용자 아이디 (인증서 OID 의 사업자등록번호)
             String applicationId,                           //프로그램 식별자 (AppName-Version)
-            String sigendData                               //서명한 yadmId
+            String signedData                               //서명한 yadmId
             )
         {
             String retval = String.Empty;
@@ -955,7 +954,7 @@ namespace Elmetro.Di.FileUpload
             if (_publicToken == null || Convert.ToInt64(_publicToken.ExpiredDate) < Convert.ToInt64(_tokenService.GetTimeStamp()))
             {
                 //토큰을 최초 또는 재생성 할 때
-                retval = RequestToken(yadmId, applicationId, sigendData);
+                retval = RequestToken(yadmId, applicationId, signedData);
                 if (retval != String.Empty)
                 {
                     return retval;
