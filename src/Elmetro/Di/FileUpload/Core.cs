@@ -1136,8 +1136,7 @@ namespace Elmetro.Di.FileUpload
             if (afs != null && afs.Count() > 0)
             {
                 // Each item is copied field by field into a new ApndFile, with null strings
-                // replaced by empty ones. The FileTp and ImgTp ternaries leave the value
-                // unchanged.
+                // replaced by empty ones.
                 foreach (ApndFile item in afs.items)
                 {
                     ApndFile apndFile = new ApndFile();
@@ -1147,9 +1146,9 @@ namespace Elmetro.Di.FileUpload
                     // 2. 첨부파일이름
                     apndFile.FileNm = (item.FileNm != null) ? item.FileNm.ToString() : "";
                     // 3. 첨부파일구분
-                    apndFile.FileTp = (item.FileTp != FileTpEnum.Zero) ? item.FileTp : FileTpEnum.Zero;
+                    apndFile.FileTp = item.FileTp;
                     // 4. 이미지구분
-                    apndFile.ImgTp = (item.ImgTp != ImgTpEnum.Zero) ? item.ImgTp : ImgTpEnum.Zero;
+                    apndFile.ImgTp = item.ImgTp;
                     // 5. (로컬)첨부파일경로
                     apndFile.LocalFilePth = (item.LocalFilePth != null ? item.LocalFilePth.ToString() : "");
                     // 6. 첨부파일 크기
@@ -1254,9 +1253,9 @@ namespace Elmetro.Di.FileUpload
                     // 2. 첨부파일이름
                     apndFile.FileNm = (item.FileNm != null) ? item.FileNm.ToString() : "";
                     // 3. 첨부파일구분
-                    apndFile.FileTp = (item.FileTp != FileTpEnum.Zero) ? item.FileTp : FileTpEnum.Zero;
+                    apndFile.FileTp = item.FileTp;
                     // 4. 이미지구분
-                    apndFile.ImgTp = (item.ImgTp != ImgTpEnum.Zero) ? item.ImgTp : ImgTpEnum.Zero;
+                    apndFile.ImgTp = item.ImgTp;
                     // 5. (로컬)첨부파일경로
                     apndFile.LocalFilePth = (item.LocalFilePth != null ? item.LocalFilePth.ToString() : "");
                     // 6. 첨부파일 크기
@@ -1448,7 +1447,8 @@ namespace Elmetro.Di.FileUpload
             }
 
             //과거버전 -> 원전버전
-            String rdgsptClfCd = reqCd;   if (rdgsptClfCd == Elmetro.Di.FileUpload.Api.Util.FileUpListUtil.FileUpMode.REQ.ToString()) //진료의뢰서 = 거수
+            String rdgsptClfCd = reqCd;
+            if (rdgsptClfCd == Elmetro.Di.FileUpload.Api.Util.FileUpListUtil.FileUpMode.REQ.ToString()) //진료의뢰서 = 거수
             {
                 rdgsptClfCd = "01";
             }
@@ -1527,15 +1527,14 @@ namespace Elmetro.Di.FileUpload
                 sbJson.AppendFormat("\"modality\":\"{0}\" ", dicom.Modality.ToString());
                 sbJson.AppendFormat("{0}", "}");
 
-                String senTxt = sbJson.ToString();
                 // The escaping above already doubles backslashes, so C:\a\b.dcm is sent as
                 // C:\\a\\b.dcm.
-                String senTxtEx = senTxt;
+                String senTxt = sbJson.ToString();
 
-                Console.WriteLine(senTxtEx);
+                Console.WriteLine(senTxt);
 
                 var data = Elmetro.Di.FileUpload.Api.Util.JsonUtil.DeserializeJS<Response<String>>(
-                    _httpUtil.Request(HHttpRequestMethodEnum.POST, HContentTypeEnum.ApplicationJson, senTxtEx, false));
+                    _httpUtil.Request(HHttpRequestMethodEnum.POST, HContentTypeEnum.ApplicationJson, senTxt, false));
 
                 // Only a SUCCESS result hands the DicomCheck back. Any other result, or an
                 // exception, leaves the return value null, which callers take as a failed
